@@ -214,7 +214,8 @@ namespace dalbelix
             {
                 // Runs synchronously on the calling thread, for up to 1000 ms per call.
                 using var ping = new Ping();
-                var reply = ping.Send("8.8.8.8", 1000);
+                var host = Environment.GetEnvironmentVariable("DALBELIX_PING_HOST") ?? "8.8.8.8";
+                var reply = ping.Send(host, 1000);
                 return reply.Status == IPStatus.Success;
             }
             catch

@@ -1,0 +1,110 @@
+using System;
+using System.Diagnostics;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Microsoft.Web.WebView2.WinForms;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace dalbelix.Tests
+{
+    public class Form1Tests
+    {
+        private const string Target = "https://webapp.example/";
+
+        public Form1Tests()
+        {
+            Environment.SetEnvironmentVariable("DALBELIX_PING_HOST", "127.0.0.1");
+        }
+
+        private static Form1 Start(params string[] args)
+        {
+            var form = new Form1(new StartupArguments(args));
+            form.Show();
+            return form;
+        }
+
+        private static WebView2 WebView(Form form) => form.Controls.OfType<WebView2>().Single();
+
+        private static Label NoInternetLabel(Form form) => form.Controls.OfType<Label>().Single();
+
+        private static void Pump(int milliseconds, Func<bool> until = null)
+        {
+            var clock = Stopwatch.StartNew();
+            while (clock.ElapsedMilliseconds < milliseconds && !(until?.Invoke() ?? false))
+            {
+                Application.DoEvents();
+            }
+        }
+
+        private static void PumpUntilLoaded(Form form) => Pump(5000, () => WebView(form).Source != null);
+
+        [Fact]
+        public void StartupArguments_TrimsMatchesIgnoringCaseAndKeepsLastLink()
+        {
+            var parsed = new StartupArguments(new[] { " --HEADLESS ", "", null, "--unknown", "dalbelix://a", " DALBELIX://b ", "--No-Internet-Screen", "--animation" });
+            Assert.True(parsed.Headless);
+            Assert.True(parsed.NoInternetScreen);
+            Assert.True(parsed.Animation);
+            Assert.Equal("DALBELIX://b", parsed.ProtocolUrl);
+
+            var none = new StartupArguments(null);
+            Assert.Empty(none.Raw);
+            Assert.False(none.Headless || none.NoInternetScreen || none.Animation || none.ProtocolUrl != null);
+        }
+
+        [Fact]
+        public void Start_ShowsTargetAndRetryDoesNotReload()
+        {
+            using var form = Start();
+            PumpUntilLoaded(form);
+            Assert.Equal(Target, WebView(form).Source.ToString());
+            Assert.False(NoInternetLabel(form).Visible);
+            Assert.Equal(new System.Drawing.Size(1280, 800), form.ClientSize);
+            Assert.Equal("dalbelix", form.Text);
+
+            var navigations = 0;
+            WebView(form).NavigationStarting += (_, _) => navigations++;
+            typeof(Form1).GetMethod("RetryTimer_Tick", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(form, new object[] { null, EventArgs.Empty });
+            Assert.Equal(0, navigations);
+        }
+
+        [Fact]
+        public void NoInternet_CoversWebViewUntilRetryShowsPage()
+        {
+            Environment.SetEnvironmentVariable("DALBELIX_PING_HOST", "no..host");
+            using var form = Start();
+            Pump(1000);
+            Assert.True(NoInternetLabel(form).Visible);
+            Assert.False(WebView(form).Visible);
+            Assert.Null(WebView(form).Source);
+
+            Environment.SetEnvironmentVariable("DALBELIX_PING_HOST", "127.0.0.1");
+            Pump(7000, () => WebView(form).Source != null);
+            Assert.Equal(Target, WebView(form).Source.ToString());
+            Assert.False(NoInternetLabel(form).Visible);
+            Assert.True(WebView(form).Visible);
+        }
+
+        [Fact]
+        public void OffDomain_IsCancelledAndRetryBringsPageBack()
+        {
+            using var form = Start();
+            PumpUntilLoaded(form);
+            foreach (var uri in new[] { "http://webapp.example/", "https://other.example/" })
+            {
+                NoInternetLabel(form).Visible = false;
+                WebView(form).CoreWebView2.Navigate(uri);
+                Assert.True(NoInternetLabel(form).Visible);
+                Assert.Equal(Target, WebView(form).Source.ToString());
+            }
+
+            Pump(7000, () => !NoInternetLabel(form).Visible);
+            Assert.False(NoInternetLabel(form).Visible);
+            Assert.True(WebView(form).Visible);
+        }
+    }
+}
