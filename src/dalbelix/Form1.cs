@@ -73,6 +73,11 @@ namespace dalbelix
                 webView21.Visible = false;
             }
 
+            if (startupArguments.NoInternetScreen)
+            {
+                ShowNoInternetScreen();
+            }
+
             if (startupArguments.Animation)
             {
                 Opacity = 0;

@@ -106,5 +106,33 @@ namespace dalbelix.Tests
             Assert.False(NoInternetLabel(form).Visible);
             Assert.True(WebView(form).Visible);
         }
+
+        [Theory]
+        [InlineData("--headless", false, false)]
+        [InlineData("--no-internet-screen", false, true)]
+        public void StartOptions_SetScreensAtLoad(string option, bool webViewVisible, bool labelVisible)
+        {
+            using var form = Start(option);
+            Assert.Null(WebView(form).CoreWebView2);
+            Assert.Equal(webViewVisible, WebView(form).Visible);
+            Assert.Equal(labelVisible, NoInternetLabel(form).Visible);
+        }
+
+        [Fact]
+        public void Animation_FadesIn()
+        {
+            using var form = Start("--animation");
+            Assert.Equal(0, form.Opacity);
+            Pump(600);
+            Assert.Equal(1, form.Opacity);
+        }
+
+        [Fact]
+        public void DeepLink_StartsOnTarget()
+        {
+            using var form = Start("dalbelix://webapp.example/some/path");
+            PumpUntilLoaded(form);
+            Assert.Equal(Target, WebView(form).Source.ToString());
+        }
     }
 }
