@@ -11,6 +11,7 @@ namespace dalbelix
         private readonly Timer retryTimer;
         private readonly Label noInternetLabel;
         private readonly StartupArguments startupArguments;
+        private bool navigationFailed;
 
         private const string TargetUrl = "https://webapp.example/";
         private const int RetryDelayMs = 5000;
@@ -56,9 +57,8 @@ namespace dalbelix
             base.OnLoad(e);
 
             // Example hook for dalbelix:// deep linking.
-            if (startupArguments.ProtocolUrl != null)
+            if (Uri.TryCreate(startupArguments.ProtocolUrl, UriKind.Absolute, out var parsed))
             {
-                var parsed = new Uri(startupArguments.ProtocolUrl);
                 var target = new Uri(TargetUrl);
                 // Deep-link hook: the matched case currently does nothing.
                 if (parsed.Host.Equals(target.Host, StringComparison.OrdinalIgnoreCase)
@@ -155,7 +155,11 @@ namespace dalbelix
 
         private void WebView21_NavigationCompleted(object sender, CoreWebView2NavigationCompletedEventArgs e)
         {
-            // A successful load still counts as offline when the ping check fails.
+            // A blocked navigation also ends unsuccessfully, as ConnectionAborted, but leaves the
+            // page as it was.
+            navigationFailed = !e.IsSuccess && e.WebErrorStatus != CoreWebView2WebErrorStatus.ConnectionAborted;
+
+            // A successful load still counts as offline when no network is available.
             if (!e.IsSuccess || !HasInternet())
             {
                 ShowNoInternetScreen();
@@ -168,7 +172,7 @@ namespace dalbelix
             {
                 retryTimer.Stop();
                 noInternetLabel.Visible = false;
-                webView21.Visible = true;
+                webView21.Visible = !startupArguments.Headless;
             }
         }
 
@@ -186,17 +190,18 @@ namespace dalbelix
             }
 
             noInternetLabel.Visible = false;
-            webView21.Visible = true;
+            webView21.Visible = !startupArguments.Headless;
 
             try
             {
                 if (webView21.CoreWebView2 != null)
                 {
                     var currentUri = webView21.Source?.ToString();
-                    // Navigates only when the page is not already under TargetUrl, so a page
-                    // inside the app is not reloaded on each retry.
-                    if (string.IsNullOrWhiteSpace(currentUri) || !currentUri.StartsWith(TargetUrl, StringComparison.OrdinalIgnoreCase))
+                    // Navigates only when the last load failed or the page is not already under
+                    // TargetUrl, so a page inside the app is not reloaded on each retry.
+                    if (navigationFailed || string.IsNullOrWhiteSpace(currentUri) || !currentUri.StartsWith(TargetUrl, StringComparison.OrdinalIgnoreCase))
                     {
+                        navigationFailed = false;
                         webView21.CoreWebView2.Navigate(TargetUrl);
                     }
                 }
@@ -217,11 +222,9 @@ namespace dalbelix
         {
             try
             {
-                // Runs synchronously on the calling thread, for up to 1000 ms per call.
-                using var ping = new Ping();
-                var host = Environment.GetEnvironmentVariable("DALBELIX_PING_HOST") ?? "8.8.8.8";
-                var reply = ping.Send(host, 1000);
-                return reply.Status == IPStatus.Success;
+                // Asks only whether a network is up; whether the site answers shows in the
+                // navigation's result.
+                return NetworkInterface.GetIsNetworkAvailable();
             }
             catch
             {

@@ -1,5 +1,6 @@
 // Stand-in for the WebView2 control and its browser runtime, which these machines do not have.
 // It renders no page: a navigation raises the control's events and shows the address as text.
+// A cancelled navigation ends as ConnectionAborted; while Offline is set, one fails as Disconnected.
 using System;
 using System.Threading.Tasks;
 using System.Windows.Forms;
@@ -36,6 +37,14 @@ namespace Microsoft.Web.WebView2.Core
     public class CoreWebView2NavigationCompletedEventArgs : EventArgs
     {
         public bool IsSuccess { get; internal set; }
+        public CoreWebView2WebErrorStatus WebErrorStatus { get; internal set; }
+    }
+
+    public enum CoreWebView2WebErrorStatus
+    {
+        Unknown,
+        ConnectionAborted,
+        Disconnected
     }
 }
 
@@ -47,6 +56,9 @@ namespace Microsoft.Web.WebView2.WinForms
         public double ZoomFactor { get; set; }
         public Uri Source { get; private set; }
         public CoreWebView2 CoreWebView2 { get; private set; }
+
+        // Stands in for the network: while set, navigations fail as they do offline.
+        public bool Offline { get; set; }
 
         public event EventHandler<CoreWebView2InitializationCompletedEventArgs> CoreWebView2InitializationCompleted;
         public event EventHandler<CoreWebView2NavigationStartingEventArgs> NavigationStarting;
@@ -73,7 +85,12 @@ namespace Microsoft.Web.WebView2.WinForms
                 Text = uri;
                 Invalidate();
             }
-            NavigationCompleted?.Invoke(this, new CoreWebView2NavigationCompletedEventArgs { IsSuccess = !starting.Cancel });
+            NavigationCompleted?.Invoke(this, new CoreWebView2NavigationCompletedEventArgs
+            {
+                IsSuccess = !starting.Cancel && !Offline,
+                WebErrorStatus = starting.Cancel ? CoreWebView2WebErrorStatus.ConnectionAborted
+                    : Offline ? CoreWebView2WebErrorStatus.Disconnected : CoreWebView2WebErrorStatus.Unknown
+            });
         }
 
         protected override void OnPaint(PaintEventArgs e)

@@ -14,11 +14,6 @@ namespace dalbelix.Tests
     {
         private const string Target = "https://webapp.example/";
 
-        public Form1Tests()
-        {
-            Environment.SetEnvironmentVariable("DALBELIX_PING_HOST", "127.0.0.1");
-        }
-
         private static Form1 Start(params string[] args)
         {
             var form = new Form1(new StartupArguments(args));
@@ -73,18 +68,19 @@ namespace dalbelix.Tests
         }
 
         [Fact]
-        public void NoInternet_CoversWebViewUntilRetryShowsPage()
+        public void NoInternet_CoversFailedPageUntilRetryLoadsIt()
         {
-            Environment.SetEnvironmentVariable("DALBELIX_PING_HOST", "no..host");
             using var form = Start();
-            Pump(1000);
+            WebView(form).Offline = true;
+            PumpUntilLoaded(form);
             Assert.True(NoInternetLabel(form).Visible);
             Assert.False(WebView(form).Visible);
-            Assert.Null(WebView(form).Source);
 
-            Environment.SetEnvironmentVariable("DALBELIX_PING_HOST", "127.0.0.1");
-            Pump(7000, () => WebView(form).Source != null);
-            Assert.Equal(Target, WebView(form).Source.ToString());
+            WebView(form).Offline = false;
+            var loaded = false;
+            WebView(form).NavigationCompleted += (_, e) => loaded = e.IsSuccess;
+            Pump(7000, () => loaded);
+            Assert.True(loaded);
             Assert.False(NoInternetLabel(form).Visible);
             Assert.True(WebView(form).Visible);
         }
@@ -108,14 +104,18 @@ namespace dalbelix.Tests
         }
 
         [Theory]
-        [InlineData("--headless", false, false)]
-        [InlineData("--no-internet-screen", false, true)]
-        public void StartOptions_SetScreensAtLoad(string option, bool webViewVisible, bool labelVisible)
+        [InlineData("--headless", false, false, false)]
+        [InlineData("--no-internet-screen", false, true, true)]
+        public void StartOptions_SetScreensAtLoad(string option, bool webViewVisible, bool labelVisible, bool webViewVisibleOnceLoaded)
         {
             using var form = Start(option);
             Assert.Null(WebView(form).CoreWebView2);
             Assert.Equal(webViewVisible, WebView(form).Visible);
             Assert.Equal(labelVisible, NoInternetLabel(form).Visible);
+
+            PumpUntilLoaded(form);
+            Assert.Equal(webViewVisibleOnceLoaded, WebView(form).Visible);
+            Assert.False(NoInternetLabel(form).Visible);
         }
 
         [Fact]
