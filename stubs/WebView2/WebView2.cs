@@ -1,6 +1,6 @@
 // Stand-in for the WebView2 control and its browser runtime, which these machines do not have.
 // It renders no page: a navigation raises the control's events and shows the address as text.
-// A cancelled navigation ends as ConnectionAborted; while Offline is set, one fails as Disconnected.
+// A cancelled navigation ends as ConnectionAborted; while Offline is set, navigations fail.
 using System;
 using System.Threading.Tasks;
 using System.Windows.Forms;
@@ -43,8 +43,7 @@ namespace Microsoft.Web.WebView2.Core
     public enum CoreWebView2WebErrorStatus
     {
         Unknown,
-        ConnectionAborted,
-        Disconnected
+        ConnectionAborted
     }
 }
 
@@ -88,8 +87,7 @@ namespace Microsoft.Web.WebView2.WinForms
             NavigationCompleted?.Invoke(this, new CoreWebView2NavigationCompletedEventArgs
             {
                 IsSuccess = !starting.Cancel && !Offline,
-                WebErrorStatus = starting.Cancel ? CoreWebView2WebErrorStatus.ConnectionAborted
-                    : Offline ? CoreWebView2WebErrorStatus.Disconnected : CoreWebView2WebErrorStatus.Unknown
+                WebErrorStatus = starting.Cancel ? CoreWebView2WebErrorStatus.ConnectionAborted : CoreWebView2WebErrorStatus.Unknown
             });
         }
 
